@@ -113,7 +113,7 @@ public class BlockPlay : MonoBehaviourPunCallbacks
         }
         if(gameManager.isGuardSetting)
         {
-            blocks.GetChild(_index).GetChild(4).GetComponent<Image>().enabled = !blocks.GetChild(_index).GetChild(4).GetComponent<Image>().IsActive();
+            blocks.GetChild(_index).GetChild(4).GetComponent<Image>().enabled = !blocks.GetChild(_index).GetChild(4).GetComponent<Image>().enabled;
             // CheckPrisoner and CheckTrap send their own RPCs, so every client running this
             // handler sends them again. With N clients each follow-up runs N times.
             CheckPrisoner(gameManager.guardSight + 1, _index);
@@ -135,7 +135,7 @@ public class BlockPlay : MonoBehaviourPunCallbacks
         }
         if(gameManager.isCleanSetting)
         {
-            blocks.GetChild(_index).GetChild(5).GetComponent<Image>().enabled = !blocks.GetChild(_index).GetChild(5).GetComponent<Image>().IsActive();
+            blocks.GetChild(_index).GetChild(5).GetComponent<Image>().enabled = !blocks.GetChild(_index).GetChild(5).GetComponent<Image>().enabled;
         }
     }
 
@@ -154,7 +154,7 @@ public class BlockPlay : MonoBehaviourPunCallbacks
         if(gameManager.isFakePrisonerSetting)
         {
             ClearErrorMsg();
-            blocks.GetChild(_index).GetChild(10).GetComponent<Image>().enabled = !blocks.GetChild(_index).GetChild(10).GetComponent<Image>().IsActive();
+            blocks.GetChild(_index).GetChild(10).GetComponent<Image>().enabled = !blocks.GetChild(_index).GetChild(10).GetComponent<Image>().enabled;
             CheckGuardsSight(gameManager.guardSight + 1, _index);
             CheckGuard(gameManager.prisonerSight + 1, _index);
         }
@@ -177,7 +177,7 @@ public class BlockPlay : MonoBehaviourPunCallbacks
         }
         if(gameManager.isTrapSetting)
         {
-            blocks.GetChild(_index).GetChild(11).GetComponent<Image>().enabled = !blocks.GetChild(_index).GetChild(11).GetComponent<Image>().IsActive();
+            blocks.GetChild(_index).GetChild(11).GetComponent<Image>().enabled = !blocks.GetChild(_index).GetChild(11).GetComponent<Image>().enabled;
         }
     }
 

@@ -71,6 +71,7 @@ public class ChatSystem : MonoBehaviourPunCallbacks
     public void PlayChat()
     {
         PV.RPC("Chatting", RpcTarget.All, inputField.text);
+        inputField.text = null;
     }
 
     [PunRPC]
@@ -78,9 +79,6 @@ public class ChatSystem : MonoBehaviourPunCallbacks
     {
         tempChat = _chat;
         chatText.text += "\n" + tempChat;
-        // Runs on every client, so each player's own unsent input is cleared whenever anyone sends
-        // a message.
-        inputField.text = null;
         CustonContentsSizeFitter();
     }
 
@@ -102,6 +100,7 @@ public class ChatSystem : MonoBehaviourPunCallbacks
     public void GuardPlayChat()
     {
         PV.RPC("GuardChatting", RpcTarget.All, guardInputField.text);
+        guardInputField.text = null;
     }
 
     [PunRPC]
@@ -109,7 +108,6 @@ public class ChatSystem : MonoBehaviourPunCallbacks
     {
         tempGuardChat = _chat;
         guardChatText.text += "\n" + tempGuardChat;
-        guardInputField.text = null;
         GuardCustonContentsSizeFitter();
     }
 
@@ -130,6 +128,8 @@ public class ChatSystem : MonoBehaviourPunCallbacks
     public void PlayFreeChat()
     {
         PV.RPC("FreeChatting", RpcTarget.All, freeinputField.text);
+        freeinputField.text = null;
+        freeinputField.gameObject.SetActive(false);
     }
 
     [PunRPC]
@@ -138,13 +138,11 @@ public class ChatSystem : MonoBehaviourPunCallbacks
         tempFreeChat = _chat;
         // Replaces the text rather than appending: only the newest free-chat line is shown.
         freeChatText.text = tempFreeChat;
-        freeinputField.text = null;
         // Stopping the running hide timer before restarting it gives each new message a full 3
         // seconds. Otherwise an older timer could hide it early.
         StopCoroutine("TurnOnOffFreeChatTextImage");
         freeChatObject.gameObject.SetActive(false);
         StartCoroutine("TurnOnOffFreeChatTextImage");
-        freeinputField.gameObject.SetActive(false);
     }
 
     IEnumerator TurnOnOffFreeChatTextImage()

@@ -305,7 +305,8 @@ public class GameManager : MonoBehaviourPunCallbacks
         else
         {
             findHideUI.color = new Vector4(findHideUI.color.r, 1, 1, 1);
-            hiding = true;
+            // Back to what the hide button shows.
+            hiding = hideUI.color.g == 0;
 
         }
     }

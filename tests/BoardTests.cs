@@ -76,6 +76,10 @@ public class BoardTests
         Assert.False(gameManager.hiding);
         game.Run("click FindHide");
         Assert.True(gameManager.hiding);
+        game.Run("click Hide");
+        game.Run("click FindHide");
+        game.Run("click FindHide");
+        Assert.False(gameManager.hiding);
     }
 
     [Fact]
@@ -89,6 +93,16 @@ public class BoardTests
         Assert.False(Layer(game, 1, 5).enabled);
         Assert.True(Layer(game, 1, 11).enabled);
         Assert.False(Layer(game, 0, 11).enabled);
+
+        // Layers whose objects are inactive in this view toggle off too.
+        foreach (string line in new[] { "cell 1", "click ShadowRemover", "click Trap", "click GuardDeploy", "cell 0", "cell 0", "click GuardDeploy", "click FakePrisoner", "cell 0", "cell 0", "click FakePrisoner", "click GuardSelect", "click ShadowRemover", "cell 0" })
+        {
+            game.Run(line);
+        }
+        Assert.False(Layer(game, 1, 11).enabled);
+        Assert.False(Layer(game, 0, 10).enabled);
+        Assert.False(Layer(game, 0, 4).enabled);
+        Assert.False(Layer(game, 0, 5).enabled);
     }
 
     [Fact]

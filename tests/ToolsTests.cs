@@ -1,3 +1,4 @@
+using Photon.Pun;
 using TMPro;
 using UnityEngine;
 using Xunit;
@@ -41,6 +42,18 @@ public class ToolsTests
         Assert.True(game.objects["FreeChatBox"].activeSelf);
         game.Run("wait 1");
         Assert.False(game.objects["FreeChatBox"].activeSelf);
+
+        // Another player's message leaves this player's unsent text.
+        game.Run("click FreeChat");
+        game.Get<TMP_InputField>("PrisonInput").text = "draft";
+        game.Get<TMP_InputField>("FreeInput").text = "draft";
+        PhotonView view = game.Get<PhotonView>("GameManager");
+        view.RPC("Chatting", RpcTarget.All, "other");
+        view.RPC("FreeChatting", RpcTarget.All, "other");
+        Assert.Equal("\nhello\nbye\nother", game.Get<TextMeshProUGUI>("PrisonLog").text);
+        Assert.Equal("draft", game.Get<TMP_InputField>("PrisonInput").text);
+        Assert.Equal("draft", game.Get<TMP_InputField>("FreeInput").text);
+        Assert.True(game.objects["FreeInput"].activeSelf);
 
         game.Run("click PrisonChat");
         Assert.False(game.objects["PrisonChatPanel"].activeSelf);
