@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 
 public class GuardSight : MonoBehaviour
 {
@@ -11,7 +12,7 @@ public class GuardSight : MonoBehaviour
         {
             // Reports an error when layer 4 is enabled either on the slot it touched or on the
             // parent cell of this probe.
-            if (other.transform.GetChild(4).GetComponent<UnityEngine.UI.Image>().enabled || transform.parent.GetChild(4).GetComponent<UnityEngine.UI.Image>().enabled)
+            if (other.transform.GetChild(4).GetComponent<Image>().enabled || transform.parent.GetChild(4).GetComponent<Image>().enabled)
             { //죄수배치칸, 교도관배치칸이 안이면서 다른곳
                 transform.parent.GetComponent<BlockSetting>().OutputErrorMsg();
             }
