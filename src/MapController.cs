@@ -25,8 +25,8 @@ public class MapController : MonoBehaviour
         gridLayoutGroup.constraintCount = _x;
 
         // If either value is zero or negative, no cells are created.
-        int numberofscene = _x * _y;
-        for (int i = 0; i < numberofscene; i++)
+        int numberOfBlocks = _x * _y;
+        for (int i = 0; i < numberOfBlocks; i++)
         {
             GameObject block = Instantiate(mapBlock, transform.position, Quaternion.identity, transform);
             block.transform.GetChild(0).GetComponent<TextMeshProUGUI>().text = i.ToString();
