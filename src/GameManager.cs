@@ -135,7 +135,7 @@ public class GameManager : MonoBehaviourPunCallbacks
             case 3: tempMapSizeY -= 1; break;
             // Any code outside 0 to 3 throws inside the RPC handler on every client that receives
             // it.
-            default: throw new Exception($"잘못 지정된 값");
+            default: throw new Exception("잘못 지정된 값");
         }
         mapsize.x = tempMapSizeX;
         mapsize.y = tempMapSizeY;
